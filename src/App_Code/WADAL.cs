@@ -12,14 +12,13 @@ namespace QuasaLia.WADAL
         {
             SqliteDataAdapter adapter = new SqliteDataAdapter(sql, ConfigurationManager.ConnectionStrings["Site"].ConnectionString);
             foreach (var p in args.GetType().GetProperties())
-                adapter.SelectCommand.Parameters.AddWithValue("@" + p.Name, p.GetValue(args, null) ?? DBNull.Value);
+                adapter.SelectCommand.Parameters.AddWithValue("@" + p.Name, p.GetValue(args, null));
             DataSet ds = new DataSet();
             adapter.Fill(ds);
             return ds;
         }
     }
 
-    //表名与模型类同名,列名与属性同名
     public class DalBase<T> where T : new()
     {
         string table = "[" + typeof(T).Name + "]";

@@ -30,6 +30,7 @@ namespace QuasaLia.WAModel.Projects
 
     public class Project
     {
+        public int UserID { get; set; }
         public string ProjectName { get; set; }
     }
 }

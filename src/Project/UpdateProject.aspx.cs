@@ -29,7 +29,7 @@ public partial class Project_UpdateProject : WACommon.Web.BasePage
             if (Request["ProjectID"] != null)
             {
                 int projId = 0;
-                if (int.TryParse(Request["ProjectID"], out projId))
+                if (int.TryParse(Request["ProjectID"], out projId) && new QuasaLia.WADAL.Projects.Project().GetModel(projId)?.UserID == CurrentUser.UserId)
                 {
                     this.ProjectID = projId;
                     ShowUpdateList();
@@ -98,7 +98,6 @@ public partial class Project_UpdateProject : WACommon.Web.BasePage
                 {
                     update = updateDAL.GetModel(this.EditingUpdateID);
                     SetUpdateProperty(update);
-                    EditingUpdateID = 0;
                     updateDAL.Update(update);
                     updateId = update.UpdateID;
                 }
@@ -126,12 +125,14 @@ public partial class Project_UpdateProject : WACommon.Web.BasePage
                 }
                 scope.Complete();
             }
+            EditingUpdateID = 0;
             ShowUpdateList();
             ClearInputs();
         }
         catch (Exception ex)
         {
             Logger.WriteErrorLog("保存项目更新出错:" + ex);
+            Response.Write("保存失败");
         }
     }
 
