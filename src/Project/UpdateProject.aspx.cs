@@ -109,7 +109,6 @@ public partial class Project_UpdateProject : WACommon.Web.BasePage
                 ProjectUpdateEmail mail = new ProjectUpdateEmail(update, "no-reply");
                 mail.AddEmailDatas("updateNumber", update.Sequnce.ToString());
                 QuasaLia.WADAL.Projects.Project projDAL = new QuasaLia.WADAL.Projects.Project();
-                QuasaLia.WADAL.Users.User userDAL = new QuasaLia.WADAL.Users.User();
                 var projObj = projDAL.GetModel(update.ProjectID.Value);
                 mail.AddEmailDatas("projectName", projObj.ProjectName);
                 mail.AddEmailDatas("nickName", CurrentUser.DisplayName);
